@@ -170,6 +170,9 @@ public class OGAdMgr : Singleton<OGAdMgr>, IOGAdMgr
         if (this.IsDisableBannerAndInterstitial == true) {
             return;
         }
+        if (m_enableAutoRefreshBanner == true) {
+            return;
+        }
 
         this.RefreshBannerIfLongerThan(OG.Remote.Config.OGAdMgrBannerAutoRefreshIntervalInSeconds);
     }
@@ -521,7 +524,7 @@ public class OGAdMgr : Singleton<OGAdMgr>, IOGAdMgr
 
     void RefreshBannerIfLongerThan(int intervalInSeconds = 0)
     {
-        if (m_enableAutoRefreshBanner == false && System.DateTime.Now >= m_lastRefreshBannerDT.AddSeconds(intervalInSeconds))
+        if (System.DateTime.Now >= m_lastRefreshBannerDT.AddSeconds(intervalInSeconds))
         {
             m_lastRefreshBannerDT = System.DateTime.Now;
             OGAdBase currAd = null;

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-public class OGDemoGameDbs {
+public class GameDb {
 
 	public enum Status {
 		Not_Init,

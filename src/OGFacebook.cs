@@ -306,7 +306,7 @@ public class OGFacebook : Singleton<OGFacebook> , IOGFacebook
         if ( onReadPermissionLoginCompleteDelegate != null )  
             onReadPermissionLoginCompleteDelegate() ;
 
-        Singleton<OGDatastore>.Instance.SaveModelToDisk<OGFacebook>() ; 
+        Singleton<OGDatastore>.Instance.SaveModelToDisk<FacebookDb>() ; 
     }
 
     private void CheckPublishPermission()
@@ -351,7 +351,7 @@ public class OGFacebook : Singleton<OGFacebook> , IOGFacebook
         if ( onPublishPermissionLoginCompleteDelegate != null )  
             onPublishPermissionLoginCompleteDelegate() ; 
 
-        Singleton<OGDatastore>.Instance.SaveModelToDisk<OGFacebook>() ; 
+        Singleton<OGDatastore>.Instance.SaveModelToDisk<FacebookDb>() ; 
     }
     public void Logout()
     {
@@ -373,7 +373,7 @@ public class OGFacebook : Singleton<OGFacebook> , IOGFacebook
         m_db.friends = new List<FacebookUser>() ; 
         m_db.appRequests = new List<FacebookAppRequest>() ; 
 
-        Singleton<OGDatastore>.Instance.SaveModelToDisk<OGFacebook>() ; 
+        Singleton<OGDatastore>.Instance.SaveModelToDisk<FacebookDb>() ; 
     }
 
     public void RequestMe()
@@ -429,7 +429,7 @@ public class OGFacebook : Singleton<OGFacebook> , IOGFacebook
         }
         StartCoroutine(DownloadUserPicturesIfNeeded()) ; 
         m_db.lastRequestMeDt = DateTime.Now ; 
-        Singleton<OGDatastore>.Instance.SaveModelToDisk<OGFacebook>() ; 
+        Singleton<OGDatastore>.Instance.SaveModelToDisk<FacebookDb>() ; 
     }
     
     private void UpdateFacebookUser(SimpleJSON.JSONNode jnode, FacebookUser fbUser)
@@ -1412,7 +1412,7 @@ public class OGFacebook : Singleton<OGFacebook> , IOGFacebook
         }
         RemoveIsWaitForDeleteRequest() ; 
         CleanInviteRequest() ; 
-        Singleton<OGDatastore>.Instance.SaveModelToDisk<OGFacebook>() ; 
+        Singleton<OGDatastore>.Instance.SaveModelToDisk<FacebookDb>() ; 
         if ( onRefreshGiftRequestsCompleteDelegate != null )
             onRefreshGiftRequestsCompleteDelegate(isSuccess) ; 
 

@@ -1,0 +1,94 @@
+using System.Collections.Generic;
+
+using UnityEngine;
+
+/// <summary>
+/// Chartboost: interstitial and video. Its events reach OGAdMgr as the native plugin sends them: a JSON message to AdDelegate.
+/// </summary>
+public class OGAdChartboost : OGAdBase
+{
+    #region Properties:
+    public override bool HasInterstitial
+    {
+        get {
+            return AdNetworks.Chartboost.IsReady(AdFormat.Interstitial);
+        }
+    }
+
+    public override bool HasVideo
+    {
+        get {
+            return AdNetworks.Chartboost.IsReady(AdFormat.Video);
+        }
+    }
+    #endregion
+
+    #region Initialize:
+    void Awake()
+    {
+        this.AppId = OGKeyTech.ChartboostAppId;
+        this.Signature = OGKeyTech.ChartboostSignature;
+    }
+
+    public override void Init()
+    {
+        AdNetworks.Chartboost.Events += this.OnAdNetworkEvent;
+        AdNetworks.Chartboost.Start(this.AppId, this.Signature);
+        this.LoadInterstitial();
+        this.LoadVideo();
+    }
+
+    public override void _OnApplicationPause(bool pauseStatus)
+    {
+        AdNetworks.Chartboost.Pause(pauseStatus);
+    }
+    #endregion
+
+    #region Interstitial:
+    public override void LoadInterstitial()
+    {
+        AdNetworks.Chartboost.Load(AdFormat.Interstitial, m_location);
+    }
+
+    public override void ShowInterstitial()
+    {
+        AdNetworks.Chartboost.Show(AdFormat.Interstitial);
+    }
+    #endregion
+
+    #region Video:
+    public override void LoadVideo()
+    {
+        AdNetworks.Chartboost.Load(AdFormat.Video, m_location);
+    }
+
+    public override void ShowVideo()
+    {
+        AdNetworks.Chartboost.Show(AdFormat.Video);
+    }
+    #endregion
+
+    #region Private:
+    string m_location = "Default";
+
+    void OnAdNetworkEvent(AdFormat format, AdEvent adEvent, string detail)
+    {
+        if (this == null)
+        {
+            AdNetworks.Chartboost.Events -= this.OnAdNetworkEvent;
+            return;
+        }
+        string methodName = CallbackName(format, adEvent);
+        if (methodName == null)
+        {
+            this.LogEvent(format, adEvent, detail);
+            return;
+        }
+        Dictionary<string, string> dic = new Dictionary<string, string>();
+        dic.Add("adName", this.AdName);
+        dic.Add("methodName", methodName);
+        dic.Add("detail", detail);
+        OG.AdMgr.gameObject.SendMessage("AdDelegate", OGAdMgr_MiniJSON.Json.Serialize(dic));
+    }
+    #endregion
+}
