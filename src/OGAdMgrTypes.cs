@@ -10,8 +10,7 @@ public enum OGAdName
 
 public enum OGAdPosition
 {
-    BottomCentered,
-    TopCentered
+    BottomCentered
 }
 
 /// <summary>
