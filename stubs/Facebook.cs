@@ -226,6 +226,7 @@ namespace Facebook.Unity
 				g.Token = new AccessToken(g.MeId + "-token-" + g.NewId(), DateTime.Now.AddDays(60), null);
 			if (permissions != null)
 				g.Token.Permissions.UnionWith(permissions);
+			g.Token.Permissions.Add("public_profile");	// as the SDK grants it with any login
 
 			JsonArray granted = new JsonArray();
 			foreach (string permission in g.Token.Permissions)
