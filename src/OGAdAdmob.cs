@@ -23,7 +23,10 @@ public class OGAdAdmob : OGAdBase
 
     public override void Init()
     {
-        AdNetworks.Admob.Events += this.OnAdNetworkEvent;
+        this.Listen(AdNetworks.Admob, delegate(string methodName, string detail, AdEvent adEvent)
+        {
+            OG.AdMgr.__AdmobAdDelegate(methodName, detail);
+        });
         this.LoadBanner();
         this.LoadInterstitial();
     }
@@ -57,24 +60,6 @@ public class OGAdAdmob : OGAdBase
     public override void ShowInterstitial()
     {
         AdNetworks.Admob.Show(AdFormat.Interstitial);
-    }
-    #endregion
-
-    #region Callback:
-    void OnAdNetworkEvent(AdFormat format, AdEvent adEvent, string detail)
-    {
-        if (this == null)
-        {
-            AdNetworks.Admob.Events -= this.OnAdNetworkEvent;
-            return;
-        }
-        string methodName = CallbackName(format, adEvent);
-        if (methodName == null)
-        {
-            this.LogEvent(format, adEvent, detail);
-            return;
-        }
-        OG.AdMgr.__AdmobAdDelegate(methodName, detail);
     }
     #endregion
 }

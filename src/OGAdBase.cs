@@ -78,12 +78,28 @@ public class OGAdBase : MonoBehaviour
         return callback.ToString();
     }
 
-    protected void LogEvent(AdFormat format, AdEvent adEvent, string detail)
+    // Passes each event of the network that OGAdMgr has a callback for on to send; an ad of an ended game stops listening.
+    protected void Listen(AdNetwork network, System.Action<string, string, AdEvent> send)
     {
-        if (OG.AdMgr.LogEnabled)
+        System.Action<AdFormat, AdEvent, string> handler = null;
+        handler = delegate(AdFormat format, AdEvent adEvent, string detail)
         {
-            Debug.LogFormat("[{0}] {1} {2} {3}", this.GetType(), format, adEvent, detail);
-        }
+            if (this == null)
+            {
+                network.Events -= handler;
+                return;
+            }
+            string methodName = CallbackName(format, adEvent);
+            if (methodName != null)
+            {
+                send(methodName, detail, adEvent);
+            }
+            else if (OG.AdMgr.LogEnabled)
+            {
+                Debug.LogFormat("[{0}] {1} {2} {3}", this.GetType(), format, adEvent, detail);
+            }
+        };
+        network.Events += handler;
     }
     #endregion
 

@@ -32,7 +32,14 @@ public class OGAdChartboost : OGAdBase
 
     public override void Init()
     {
-        AdNetworks.Chartboost.Events += this.OnAdNetworkEvent;
+        this.Listen(AdNetworks.Chartboost, delegate(string methodName, string detail, AdEvent adEvent)
+        {
+            Dictionary<string, string> dic = new Dictionary<string, string>();
+            dic.Add("adName", this.AdName);
+            dic.Add("methodName", methodName);
+            dic.Add("detail", detail);
+            OG.AdMgr.gameObject.SendMessage("AdDelegate", OGAdMgr_MiniJSON.Json.Serialize(dic));
+        });
         AdNetworks.Chartboost.Start(this.AppId, this.Signature);
         this.LoadInterstitial();
         this.LoadVideo();
@@ -70,25 +77,5 @@ public class OGAdChartboost : OGAdBase
 
     #region Private:
     string m_location = "Default";
-
-    void OnAdNetworkEvent(AdFormat format, AdEvent adEvent, string detail)
-    {
-        if (this == null)
-        {
-            AdNetworks.Chartboost.Events -= this.OnAdNetworkEvent;
-            return;
-        }
-        string methodName = CallbackName(format, adEvent);
-        if (methodName == null)
-        {
-            this.LogEvent(format, adEvent, detail);
-            return;
-        }
-        Dictionary<string, string> dic = new Dictionary<string, string>();
-        dic.Add("adName", this.AdName);
-        dic.Add("methodName", methodName);
-        dic.Add("detail", detail);
-        OG.AdMgr.gameObject.SendMessage("AdDelegate", OGAdMgr_MiniJSON.Json.Serialize(dic));
-    }
     #endregion
 }

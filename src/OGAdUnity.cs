@@ -22,7 +22,20 @@ public class OGAdUnity : OGAdBase
 
     public override void Init()
     {
-        AdNetworks.UnityAds.Events += this.OnAdNetworkEvent;
+        this.Listen(AdNetworks.UnityAds, delegate(string methodName, string detail, AdEvent adEvent)
+        {
+            OG.AdMgr.__UnityDelegate(methodName, detail);
+
+            // OGAdMgr reloads only Chartboost: the next video, or again after a failure.
+            if (adEvent == AdEvent.Closed)
+            {
+                this.LoadVideo();
+            }
+            else if (adEvent == AdEvent.FailedToLoad)
+            {
+                this.OnFailedToReceiveVideo(OGKeyTech.VideoFailReloadTimeIntervalInSecs);
+            }
+        });
         AdNetworks.UnityAds.Start(this.AppId);
         this.LoadVideo();
     }
@@ -42,31 +55,5 @@ public class OGAdUnity : OGAdBase
 
     #region Private:
     string m_placement = "rewardedVideo";
-
-    void OnAdNetworkEvent(AdFormat format, AdEvent adEvent, string detail)
-    {
-        if (this == null)
-        {
-            AdNetworks.UnityAds.Events -= this.OnAdNetworkEvent;
-            return;
-        }
-        string methodName = CallbackName(format, adEvent);
-        if (methodName == null)
-        {
-            this.LogEvent(format, adEvent, detail);
-            return;
-        }
-        OG.AdMgr.__UnityDelegate(methodName, detail);
-
-        // OGAdMgr reloads only Chartboost: the next video, or again after a failure.
-        if (adEvent == AdEvent.Closed)
-        {
-            this.LoadVideo();
-        }
-        else if (adEvent == AdEvent.FailedToLoad)
-        {
-            this.OnFailedToReceiveVideo(OGKeyTech.VideoFailReloadTimeIntervalInSecs);
-        }
-    }
     #endregion
 }
