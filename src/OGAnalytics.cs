@@ -7,12 +7,9 @@ public class OGAnalytics : Singleton<OGAnalytics>
 {
 	private const string OnlyOnceKeyPrefix = "OGAnalytics.OnlyOnce.";
 
-	private bool m_logEnabled = false;
-
 	#region Design Events
 	public void DesignEventSplitNTimes(string part1, string part2, string part3, int value) {
 		string eventId = part1 + ":" + part2 + ":" + part3;
-		if (m_logEnabled) Debug.Log("[OGAnalytics] DesignEvent :: id=[ " + eventId + " ], value=[ " + value + " ]");
 		Analytics.NewDesignEvent(eventId, value);
 	}
 
@@ -21,10 +18,7 @@ public class OGAnalytics : Singleton<OGAnalytics>
 	/// </summary>
 	public void DesignEventOnlyOnce(string key, string part1, string part2, string part3, int value) {
 		string prefKey = OnlyOnceKeyPrefix + key;
-		if (PlayerPrefs.HasKey(prefKey)) {
-			if (m_logEnabled) Debug.Log("[OGAnalytics] DesignEventOnlyOnce :: key=[ " + key + " ] sent before, not sending.");
-			return;
-		}
+		if (PlayerPrefs.HasKey(prefKey)) return;
 		PlayerPrefs.SetInt(prefKey, 1);
 		DesignEventSplitNTimes(part1, part2, part3, value);
 	}

@@ -86,7 +86,8 @@ public class PresentationInputTests {
 		NewCamera();
 		OGInputMgr input = Singleton<OGInputMgr>.Instance;
 		GameObject boxed = new GameObject("Boxed");
-		boxed.AddComponent<BoxCollider2D>();
+		boxed.transform.localScale = new Vector3(2, 2, 1);
+		boxed.AddComponent<BoxCollider2D>().offset = new Vector2(0.75f, 0.75f);
 		GameObject drawn = SpriteObject("Drawn", 100, new Vector3(1, 1, 5));
 		new GameObject("Other").AddComponent<BoxCollider2D>().transform.position = drawn.transform.position;
 		bool editor = Application.isEditor;
@@ -96,7 +97,7 @@ public class PresentationInputTests {
 			Assert.Equal(2, input.GetTouchCount());
 			Assert.Equal(new[] { true, false, false, true, true }, new[] { input.IsTouchDown(0), input.isTouchUp(0), input.IsTouchDown(1), input.isTouchUp(1), input.IsTouch(1) });
 			Assert.Equal(R(0, 0, 1.004f, 1.004f), R(input.GetTouchDownPos(0).x, input.GetTouchPos(0).y, input.GetTouchUpPos(1).x, input.GetTouchPos(1).y));
-			Assert.Equal(new[] { true, false, true, false }, new[] { input.IsSpriteTouch(boxed, 0), input.IsSpriteTouch(boxed, 1), input.IsSpriteTouch(drawn, 1), input.IsSpriteTouch(drawn, 0) });
+			Assert.Equal(new[] { false, true, true, false }, new[] { input.IsSpriteTouch(boxed, 0), input.IsSpriteTouch(boxed, 1), input.IsSpriteTouch(drawn, 1), input.IsSpriteTouch(drawn, 0) });
 			Application.isEditor = true;
 			Input.mousePosition = new Vector3(434, 682, 0);
 			Input.mouseDown = true;

@@ -118,7 +118,7 @@ public class OGServer {
 		res.Close();
 	}
 
-	// Usage: OGServer [--port N] [--data DIR]; serves until Ctrl+C or stdin closes.
+	// Usage: OGServer [--port N] [--data DIR]; serves until Ctrl+C or a kill, whatever its stdin is.
 	public static void Main(string[] args) {
 		int port = 5080;
 		string data = Directory.Exists(Path.Combine("stubs", "OGServer", "data")) ? Path.Combine("stubs", "OGServer", "data") : "data";
@@ -134,9 +134,6 @@ public class OGServer {
 
 		var done = new ManualResetEvent(false);
 		Console.CancelKeyPress += (s, e) => { e.Cancel = true; done.Set(); };
-		var stdin = new Thread(() => { while(Console.In.ReadLine() != null) {} done.Set(); });
-		stdin.IsBackground = true;
-		stdin.Start();
 		done.WaitOne();
 		server.Stop();
 	}

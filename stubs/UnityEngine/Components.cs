@@ -145,7 +145,7 @@ namespace UnityEngine
 		public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction)
 		{
 			return Object.FindObjectsOfType(typeof(Collider2D)).Cast<Collider2D>().Where(c => c.enabled &&
-				new Bounds((Vector2)c.transform.position + c.offset, Vector3.Scale(c.size, c.transform.lossyScale) + new Vector3(0, 0, 1)).Contains(origin))
+				new Bounds((Vector2)c.transform.position + (Vector2)Vector3.Scale(c.offset, c.transform.lossyScale), Vector3.Scale(c.size, c.transform.lossyScale) + new Vector3(0, 0, 1)).Contains(origin))
 				.Select(c => new RaycastHit2D { collider = c }).ToArray();
 		}
 	}
