@@ -16,6 +16,7 @@ public class OGEngine : Singleton<OGEngine> {
 			OGKeyTech.RateUsAskTitleInReview, OGKeyTech.RateUsAskMessageInReview, OGKeyTech.RateUsThankTitleInReview, OGKeyTech.RateUsThankMessageInReview,
 			OGKeyTech.RateUsAskTitleNonIncent, OGKeyTech.RateUsAskMessageNonIncent, OGKeyTech.RateUsThankTitleNonIncent, OGKeyTech.RateUsThankMessageNonIncent,
 			OGKeyTech.RateUsAskTitleIncent, OGKeyTech.RateUsAskMessageIncent, OGKeyTech.RateUsThankTitleIncent, OGKeyTech.RateUsThankMessageIncent);
+		Singleton<OGCrossSell>.Instance.Init();
 
 		OG.Datastore._RegisterBackdoor();
 		OG.Remote._RegisterBackdoor();

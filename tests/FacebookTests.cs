@@ -12,7 +12,7 @@ public class FacebookTests {
 	static OGFacebook Fb { get { return Singleton<OGFacebook>.Instance; } }
 
 	/// <summary>A file:// URL of a PNG header of the given size.</summary>
-	static string Png(string name, int width, int height) {
+	internal static string Png(string name, int width, int height) {
 		string dir = Path.Combine(Path.GetTempPath(), "og-tests-fb-" + Environment.ProcessId);
 		Directory.CreateDirectory(dir);
 		byte[] png = { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A, 0, 0, 0, 0x0D, (byte)'I', (byte)'H', (byte)'D', (byte)'R', 0, 0, 0, 0, 0, 0, 0, 0 };

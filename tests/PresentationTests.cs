@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -317,16 +318,72 @@ public class PresentationAnimationTests {
 }
 
 public class PresentationCrossSellTests {
+	static CsAppConfig App(string sku, string url, string hash) {
+		return new CsAppConfig { sku = sku, itunesAppId = sku + "-ios", androidPackage = "com." + sku, rotationLimit = 2, fullAdPortraitUrl = url, fullAdPortraitHash = hash };
+	}
+
+	/// <summary>Shows the ad whose turn it is, then closes it; the shown image's width.</summary>
+	static int ShowAndClose() {
+		Assert.True(Singleton<OGCrossSell>.Instance.ShowFullPageAd());
+		OGCrossSellPrefabScript ad = (OGCrossSellPrefabScript)UnityEngine.Object.FindObjectOfType(typeof(OGCrossSellPrefabScript));
+		int width = ad.adImage.GetComponent<Image>().sprite.texture.width;
+		ad.closeBtn.Click();
+		Assert.Null(Singleton<OGCrossSell>.Instance.ShownApp);
+		EngineHost.Run(1f);
+		Assert.False(ad.view.activeSelf);
+		return width;
+	}
+
 	[Fact]
-	public void TheAdSizesItselfOpensCountsOneClickOpensTheStoreOnceAndCloses() {
+	public void OGEngineDownloadsTheImagesAndTheAdShowsTheAppsInTurnCountingImpressionsAndClicks() {
+		Harness.Fresh();
+		OGCrossSellConfig config = OG.Datastore.GetModel<OGCrossSellConfig>();
+		config.appConfigs.Add(App("gone", new Uri(Path.Combine(Path.GetTempPath(), "og-tests-none.png")).AbsoluteUri, "h1"));
+		config.appConfigs.Add(App("appa", FacebookTests.Png("cs-a", 10, 1), "h1"));
+		config.appConfigs.Add(App("appb", FacebookTests.Png("cs-b", 20, 1), "h1"));
+		OG.Datastore.SaveModelToDisk<OGCrossSellConfig>();
+		Harness.StartGame();
+		EngineHost.Run(1f);
+		Assert.True(Harness.Logged(LogType.Warning, "[ gone ] www.error"));
+		Assert.Equal(new[] { 10, 10, 20, 20, 10 }, Enumerable.Range(0, 5).Select(i => ShowAndClose()));
+		Assert.Contains("<impressionCount>3</impressionCount>", Singleton<OGDatastore>.Instance.__ReadModelFromDiskAsXmlString<OGCrossSellDb>());
+
+		OGCrossSellPrefabScript ad = (OGCrossSellPrefabScript)UnityEngine.Object.FindObjectOfType(typeof(OGCrossSellPrefabScript));
+		Assert.True(Singleton<OGCrossSell>.Instance.ShowFullPageAd());
+		Assert.True(ad.view.activeSelf);
+		EngineHost.Run(1f);
+		Assert.Equal(new Vector3(0.9f, 0.9f, 1f), ad.adImage.transform.localScale);
+		ad.openBtn.Click();
+		ad.openBtn.Click();
+		EngineHost.Run(1f);
+		Assert.False(ad.view.activeSelf);
+		Device.AppStoreOpening store = Assert.Single(Device.AppStoreOpenings);
+		Assert.Equal(new[] { "appa-ios", "com.appa" }, new[] { store.AppleAppId, store.AndroidPackageName });
+		CsAppData data = OG.Datastore.GetModel<OGCrossSellDb>().appData.Find(d => d.sku == "appa");
+		Assert.Equal(new object[] { 4, 1, CsAppStatus.Clicked }, new object[] { data.impressionCount, data.clickCount, data.status });
+
+		// A changed hash downloads that app's image again; an unchanged one keeps the image it has.
+		config.appConfigs[2] = App("appb", FacebookTests.Png("cs-b", 30, 1), "h2");
+		FacebookTests.Png("cs-a", 40, 1);
+		OG.Datastore.SaveModelToDisk<OGCrossSellConfig>();
+		Harness.Restart();
+		EngineHost.Run(1f);
+		Assert.Equal(new[] { 30, 30, 10 }, Enumerable.Range(0, 3).Select(i => ShowAndClose()));
+
+		OG.Datastore.GetModel<OGCrossSellDb>().isDisableFullAd = true;
+		Assert.False(Singleton<OGCrossSell>.Instance.ShowFullPageAd());
+		Assert.Null(Singleton<OGCrossSell>.Instance.ShownApp);
+	}
+
+	[Fact]
+	public void TheAdSizesItselfToTheOrientation() {
 		Harness.Fresh();
 		Harness.StartGame();
-		OGCrossSellPrefabScript ad = null;
 		bool portrait = OGKeyTech.isPortrait;
 		try {
 			foreach (bool isPortrait in new[] { false, true }) {
 				OGKeyTech.isPortrait = isPortrait;
-				ad = Singleton<OGEngine>.Instance.InstantiateEnginePrefab("CrossSellFullPageAdPrefab").GetComponent<OGCrossSellPrefabScript>();
+				OGCrossSellPrefabScript ad = Singleton<OGEngine>.Instance.InstantiateEnginePrefab("CrossSellFullPageAdPrefab").GetComponent<OGCrossSellPrefabScript>();
 				EngineHost.Frame();
 				CanvasScaler scaler = ad.canvas.GetComponent<CanvasScaler>();
 				Vector2 size = isPortrait ? new Vector2(640, 1136) : new Vector2(1136, 640);
@@ -337,31 +394,5 @@ public class PresentationCrossSellTests {
 		} finally {
 			OGKeyTech.isPortrait = portrait;
 		}
-		CsAppConfig config = new CsAppConfig { sku = "otherapp", itunesAppId = "900", androidPackage = "com.other.app" };
-		Singleton<OGCrossSell>.Instance.ShownApp = new CsApp(new CsAppData { sku = "otherapp" }, config);
-		ad.ShowAd();
-		Assert.True(ad.view.activeSelf);
-		EngineHost.Run(1f);
-		Assert.Equal(new Vector3(0.9f, 0.9f, 1f), ad.adImage.transform.localScale);
-		ad.openBtn.Click();
-		ad.openBtn.Click();
-		EngineHost.Run(0.25f);
-		ad.openBtn.Click();
-		EngineHost.Run(1f);
-		Assert.False(ad.view.activeSelf);
-		Device.AppStoreOpening store = Assert.Single(Device.AppStoreOpenings);
-		Assert.Equal(new[] { "900", "com.other.app" }, new[] { store.AppleAppId, store.AndroidPackageName });
-		CsAppData data = Assert.Single(OG.Datastore.GetModel<OGCrossSellDb>().appData);
-		Assert.Equal(new object[] { 1, CsAppStatus.Clicked }, new object[] { data.clickCount, data.status });
-		Assert.Contains("<clickCount>1</clickCount>", Singleton<OGDatastore>.Instance.__ReadModelFromDiskAsXmlString<OGCrossSellDb>());
-
-		Singleton<OGCrossSell>.Instance.ShownApp = new CsApp(data, config);
-		ad.ShowAd();
-		EngineHost.Run(1f);
-		ad.closeBtn.Click();
-		Assert.Null(Singleton<OGCrossSell>.Instance.ShownApp);
-		EngineHost.Run(0.25f);
-		Assert.False(ad.view.activeSelf);
-		Assert.Single(Device.AppStoreOpenings);
 	}
 }
