@@ -112,7 +112,7 @@ public class OGDatastore : Singleton<OGDatastore>, IOGDatastore {
 			if (readTimeInMs > m_maxDiskAccessTimeInMs) {
 				m_maxDiskAccessTimeInMs = readTimeInMs;
 				m_maxDiskAccessModelName = modelName;
-				m_maxDiskAccessIsWrite = true;
+				m_maxDiskAccessIsWrite = false;
 			}
 		}
 		return datamodel;
@@ -152,7 +152,7 @@ public class OGDatastore : Singleton<OGDatastore>, IOGDatastore {
 			if (writeTimeInMs > m_maxDiskAccessTimeInMs) {
 				m_maxDiskAccessTimeInMs = writeTimeInMs;
 				m_maxDiskAccessModelName = modelName;
-				m_maxDiskAccessIsWrite = false;
+				m_maxDiskAccessIsWrite = true;
 			}
 		}
 	}

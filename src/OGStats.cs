@@ -30,8 +30,8 @@ public class OGStats : Singleton<OGStats>, IOGStats {
 		_db = OG.Datastore.GetModel<OGStatsDb>();
 
 		_db.numOfDaysInstalled = (DateTime.UtcNow.Date - _db.dateTimeFirstActive.Date).Days;
-		if (_db.numOfDaysActive < 0) {
-			_db.numOfDaysActive = 0;
+		if (_db.numOfDaysInstalled < 0) {
+			_db.numOfDaysInstalled = 0;
 		}
 
 		OG.Datastore.SaveModelToDisk<OGStatsDb>();
