@@ -397,7 +397,7 @@ public class OGRateUs : Singleton<OGRateUs>, IOGRateUs
 		
 		for(; db.OGRateUsDbDsVersion<OGRateUsAppDsVersion; db.OGRateUsDbDsVersion++) {
 			switch(db.OGRateUsDbDsVersion) {
-				case 0: db.OGRateUsDbDsVersion = 1; break;
+				case 0: break;
 				
 				default: continue;
 			}
@@ -432,7 +432,7 @@ public class OGRateUs : Singleton<OGRateUs>, IOGRateUs
 		if(isPerformingPost) yield break;
 		isPerformingPost = true;
 		
-		if (serverHost == null || db == null) yield break;
+		if (serverHost == null || db == null) { isPerformingPost = false; yield break; }
 		
 		while(db.numOfPendingFeedbacksToServer>0) {
 			
@@ -457,10 +457,10 @@ public class OGRateUs : Singleton<OGRateUs>, IOGRateUs
 			form.headers["Content-Type"] = "text/plain; charset=utf-8";
 			using (WWW www = new WWW (url, form.data, form.headers)) {
 				yield return www;
-				isPerformingPost = false;
 				if(!string.IsNullOrEmpty(www.error)) {
 					// error occurred
 					if(m_logEnabled) Debug.LogWarning("[OGRateUs] SendPendingFeedbackCoroutine - www.error = " + www.error);
+					isPerformingPost = false;
 					yield break;
 				} else {
 					// post successful

@@ -39,7 +39,9 @@ public class RateUsTests {
 		Db.numOfPendingFeedbacksToServer = 1;
 		OG.Datastore.SaveModelToDisk<OGRateUsDb>();
 
-		Harness.Restart();
+		EngineHost.Reset();
+		RateUs._OnApplicationPause(false);
+		Harness.StartGame();
 		Assert.False(Tutorial.containerPanel.activeSelf);
 		Assert.Equal(1, Received("LeftPending"));
 		EngineHost.Frame();
