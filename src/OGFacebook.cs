@@ -477,7 +477,7 @@ public class OGFacebook : Singleton<OGFacebook> , IOGFacebook
             if ( string.IsNullOrEmpty(imageUrl) )
             {
                 Debug.LogWarningFormat("[OGFacebook] :: DownloadAdImagesIfNeeded() - imageUrl of [ {0} ] is empty in config.\nVerify OGServer cross sell config." , fbUser.id);
-                yield break ; 
+                continue ; 
             }
             if ( fbUser.pictureStatus == PictureStatus.New )
             {
@@ -505,7 +505,8 @@ public class OGFacebook : Singleton<OGFacebook> , IOGFacebook
 	                    {
                             if ( m_logEnabled )
                                 Debug.LogWarning("[OGFacebook] :: DownloadAdImagesIfNeeded() - www.error = " + www.error)  ;
-		                    yield break ; 
+                            fbUser.pictureStatus = PictureStatus.New ; 
+		                    continue ; 
 	                    }
 	
 	                    var filename = fbUser.id + ".jpg";
@@ -513,6 +514,7 @@ public class OGFacebook : Singleton<OGFacebook> , IOGFacebook
 	                    File.WriteAllBytes(filepath,www.bytes) ;
                         fbUser.pictureFilename = filename  ;
                         fbUser.pictureStatus   = PictureStatus.Available ; 
+                        m_userPictureCache.Remove(fbUser.id) ; 
 
                         downloadCount++  ; 
                         if ( onUserPictureUpdate != null )
@@ -523,6 +525,7 @@ public class OGFacebook : Singleton<OGFacebook> , IOGFacebook
 	                catch (Exception ex)
 	                {
                         Debug.LogError("[OGFacebook] Exception caught: " + ex.ToString());
+                        fbUser.pictureStatus = PictureStatus.New ; 
 	                }
 	            }
             }
@@ -1511,7 +1514,7 @@ public class OGFacebook : Singleton<OGFacebook> , IOGFacebook
     public void Share(string toFrendId = "" , string title = "" , string description = "" , string shareUrl = "" , string photoUrl = "" )
     {
         if ( string.IsNullOrEmpty(toFrendId))
-            FB.ShareLink(new Uri(shareUrl)   // link to share
+            FB.ShareLink(((string.IsNullOrEmpty( shareUrl)) ? null : new Uri(shareUrl))   // link to share
                 , title                         // content title
                 , description                   // content description
                 , ((string.IsNullOrEmpty( photoUrl)) ? null : new Uri(photoUrl))    // photo url
@@ -1519,7 +1522,7 @@ public class OGFacebook : Singleton<OGFacebook> , IOGFacebook
                 );
         else
             FB.FeedShare( toFrendId          // toId , facebook user name here 
-                , new Uri(shareUrl)          // link
+                , ((string.IsNullOrEmpty( shareUrl)) ? null : new Uri(shareUrl))          // link
                 , string.Empty              // link name
                 , title                      // link caption
                 , description                // link description

@@ -112,6 +112,7 @@ public class FacebookTests {
 	public void ALoginReadsMeAndFriendsAndDownloadsTheirPictures() {
 		Harness.Fresh();
 		FB.Graph = Graph();
+		File.Delete(new Uri(FB.Graph.Users["2"].PictureUrl).LocalPath);
 		Harness.StartGame();
 		List<string> updated = new List<string>();
 		Fb.onUserPictureUpdate = id => updated.Add(id);
@@ -120,7 +121,11 @@ public class FacebookTests {
 		Assert.Equal(new[] { "2", "3", "4" }, Fb.Db.friends.Select(f => f.id));
 
 		EngineHost.Run(1f);
-		Assert.Equal(new[] { "1", "2", "3", "4" }, updated);
+		Assert.Equal(new[] { "1", "3", "4" }, updated);
+		Png("2", 12, 22);
+		Fb.RequestMe();
+		EngineHost.Run(1f);
+		Assert.Equal(new[] { "1", "3", "4", "2" }, updated);
 		Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "Facebook", "3.jpg")));
 		Sprite sprite = Fb.GetSpriteOfUserPicture("3");
 		Assert.Equal(13, sprite.texture.width);
