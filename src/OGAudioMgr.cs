@@ -65,7 +65,7 @@ public class OGAudioMgr : Singleton<OGAudioMgr>
 			
 			if (options.Contains("pitch"))
 			{
-				audioSource.pitch = (float)options["pitch"];
+				audioSource.pitch = System.Convert.ToSingle(options["pitch"]);
 			}
 			else
 			{
@@ -74,7 +74,7 @@ public class OGAudioMgr : Singleton<OGAudioMgr>
 			
 			if (options.Contains("volume"))
 			{
-				audioSource.volume = (float)options["volume"];
+				audioSource.volume = System.Convert.ToSingle(options["volume"]);
 			}
 			else
 			{
@@ -92,7 +92,7 @@ public class OGAudioMgr : Singleton<OGAudioMgr>
 			
 			if (options.Contains("pan"))
 			{
-				audioSource.panStereo = (float)options["pan"];
+				audioSource.panStereo = System.Convert.ToSingle(options["pan"]);
 			}
 			else
 			{
@@ -169,10 +169,15 @@ public class OGAudioMgr : Singleton<OGAudioMgr>
 
 	public void ResumeSfx(AudioClip audio)
 	{
+		if (m_sfxEnabled == false)
+		{
+			return;
+		}
+		
 		AudioSource audioSource = GetAudioSourceForClip(audio);
 		if (audioSource != null)
 		{
-			audioSource.Play();
+			audioSource.UnPause();
 		}
 	}
 
@@ -181,7 +186,7 @@ public class OGAudioMgr : Singleton<OGAudioMgr>
 		AudioSource audioSource = m_audioSources[0];
 		if (audioSource != null)
 		{
-			audioSource.Play();
+			audioSource.UnPause();
 		}
 	}
 
@@ -190,7 +195,7 @@ public class OGAudioMgr : Singleton<OGAudioMgr>
 		for (int i = 0; i < m_audioSources.Length; i++)
 		{
 			AudioSource audioSource = m_audioSources[i];
-			audioSource.Play();
+			audioSource.UnPause();
 		}
 	}
 

@@ -24,6 +24,7 @@ public class OGCrossSell : Singleton<OGCrossSell> {
 	private CsApp m_shownApp;
 	private List<CsApp> m_apps = new List<CsApp>();
 	private OGCrossSellPrefabScript m_prefabScript;
+	private Sprite m_adSprite;
 
 	public bool LogEnabled {
 		get { return m_logEnabled; }
@@ -72,7 +73,12 @@ public class OGCrossSell : Singleton<OGCrossSell> {
 			byte[] imgByte = File.ReadAllBytes(FullAdPath(app.appData));
 			Texture2D texture = new Texture2D(2, 2, TextureFormat.RGB24, false);
 			texture.LoadImage(imgByte);
-			m_prefabScript.SetAdImageSprite(Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f)));
+			if (m_adSprite != null) {
+				Destroy(m_adSprite.texture);
+				Destroy(m_adSprite);
+			}
+			m_adSprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
+			m_prefabScript.SetAdImageSprite(m_adSprite);
 			m_prefabScript.ShowAd();
 
 			m_apps.ForEach(other => { if (other != app) other.appData.currentRotationLimit = 0; });

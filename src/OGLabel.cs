@@ -63,7 +63,7 @@ public class OGLabel : MonoBehaviour
                 m_textMesh.font = FONT_SECONDARY;
                 break;
         }
-        m_textMesh.GetComponent<Renderer>().material = m_textMesh.font.material;
+        if (m_textMesh.font != null) m_textMesh.GetComponent<Renderer>().material = m_textMesh.font.material;
 
         // !! size
         switch (m_fontSize)

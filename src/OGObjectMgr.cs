@@ -166,7 +166,7 @@ public class OGObjectMgr : Singleton<OGObjectMgr> {
 	public GameObject ChangeParent(string prefabname,string objParentName, bool isEnabled = false){
 		GameObject objParent = GameObject.Find(objParentName);
 		
-		if(objectContainer[prefabname] == null){
+		if(!objectContainer.ContainsKey(prefabname)){
 			Debug.LogWarning("Prefab Missing , Please add object to list via AddObject, Name : " + prefabname);
 		}
 		

@@ -57,6 +57,7 @@ public class OGPositioningMgr : MonoBehaviour{
 	
 	public OGPositioningTypeEnum m_positioningTypeEnum;
 	[HideInInspector]
+	[SerializeReference]
 	public OGPositioningType m_positioningType;
 	
 	public OGPositioningMgr (){
@@ -189,7 +190,7 @@ public class OGPositioningMgr : MonoBehaviour{
 	{
 		Vector3 temp = Camera.main.ScreenToWorldPoint(new Vector3(Singleton<OGResolutionMgr>.Instance.GetScreenWidth() * xPercentage,Singleton<OGResolutionMgr>.Instance.GetScreenHeight() * yPercentage , 0));
 		
-		objectTransform.localPosition = new Vector3(temp.x,temp.y,0);
+		objectTransform.position = new Vector3(temp.x,temp.y,0);
 	}
 	
 	public static void SetSpread (Transform objectTransform)

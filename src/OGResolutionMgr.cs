@@ -50,7 +50,7 @@ public class OGResolutionMgr : Singleton<OGResolutionMgr> {
 	}
 	
 	public float GetRight(Camera camera){
-		return camera.ScreenToWorldPoint(new Vector3(m_mainCamera.pixelWidth,0,0)).x;
+		return camera.ScreenToWorldPoint(new Vector3(camera.pixelWidth,0,0)).x;
 	}
 	
 	public float GetBottom(){
@@ -66,7 +66,7 @@ public class OGResolutionMgr : Singleton<OGResolutionMgr> {
 	}
 	
 	public float GetTop(Camera camera){
-		return camera.ScreenToWorldPoint(new Vector3(0,m_mainCamera.pixelHeight,0)).y;
+		return camera.ScreenToWorldPoint(new Vector3(0,camera.pixelHeight,0)).y;
 	}
 	
 	public Vector2 GetCenter(){
@@ -74,15 +74,15 @@ public class OGResolutionMgr : Singleton<OGResolutionMgr> {
 	}
 	
 	public Vector2 GetCenter(Camera camera){
-		return camera.ScreenToWorldPoint(new Vector3(m_mainCamera.pixelWidth / 2,m_mainCamera.pixelHeight / 2,0));
+		return camera.ScreenToWorldPoint(new Vector3(camera.pixelWidth / 2,camera.pixelHeight / 2,0));
 	}
 	
 	public Vector2 GetSize(){
-		return m_mainCamera.ScreenToWorldPoint(new Vector3(m_mainCamera.pixelWidth,m_mainCamera.pixelHeight,0));
+		return m_mainCamera.ScreenToWorldPoint(new Vector3(m_mainCamera.pixelWidth,m_mainCamera.pixelHeight,0)) - m_mainCamera.ScreenToWorldPoint(new Vector3(0,0,0));
 	}
 	
 	public Vector2 GetSize(Camera camera){
-		return camera.ScreenToWorldPoint(new Vector3(m_mainCamera.pixelWidth,m_mainCamera.pixelHeight,0));
+		return camera.ScreenToWorldPoint(new Vector3(camera.pixelWidth,camera.pixelHeight,0)) - camera.ScreenToWorldPoint(new Vector3(0,0,0));
 	}
 	
 	public Vector2 GetSpriteExtents(Transform sprite){

@@ -3,7 +3,7 @@ using System.Collections;
 
 public class OGResourceMgr : Singleton<OGResourceMgr> {
 	
-	private Hashtable m_spritesCache;
+	private Hashtable m_spritesCache = new Hashtable();
 
 	public OGResourceMgr (){
 	}

@@ -45,6 +45,9 @@ public class PresentationAudioTests {
 		Assert.Equal(new[] { 1.5f, 0.5f, -1f }, new[] { s[1].pitch, s[1].volume, s[1].panStereo });
 		EngineHost.Run(0.75f);
 		Assert.Equal("+-+", Playing(s));
+		audio.PauseAll();
+		audio.ResumeAll(null);
+		Assert.Equal("+-+", Playing(s));
 		audio.PlaySfx(hit);
 		Assert.Equal(new[] { 1f, 1f, 0f }, new[] { s[1].pitch, s[1].volume, s[1].panStereo });
 		audio.PauseAll();
@@ -180,6 +183,9 @@ public class PresentationPositioningTests {
 		OGResolutionMgr res = Singleton<OGResolutionMgr>.Instance;
 		float half = 5f * 640 / 1136;
 		Assert.Equal(R(10 - half, 10 + half, 15, 25, 10, 20), R(res.GetLeft(), res.GetRight(), res.GetBottom(), res.GetTop(), res.GetCenter().x, res.GetCenter().y));
+		Camera quarter = new GameObject("Quarter").AddComponent<Camera>();
+		quarter.rect = new Rect(0, 0, 0.5f, 0.5f);
+		Assert.Equal(R(-half, half, 5, 0, 0, 2 * half, 10), R(res.GetLeft(quarter), res.GetRight(quarter), res.GetTop(quarter), res.GetCenter(quarter).x, res.GetCenter(quarter).y, res.GetSize(quarter).x, res.GetSize(quarter).y));
 		Transform reference = SpriteObject("Reference", 200, new Vector3(3, 4, 0)).transform;
 		foreach (GameObject obj in new[] { new GameObject("Plain"), SpriteObject("Sprite", 100, Vector3.zero), SpriteObject("Referenced", 100, Vector3.zero) }) {
 			OGPositioningMgr mgr = obj.AddComponent<OGPositioningMgr>();
@@ -195,6 +201,11 @@ public class PresentationPositioningTests {
 				}
 			}
 		}
+		OGPositioningMgr saved = new GameObject("Saved").AddComponent<OGPositioningMgr>();
+		saved.m_positioningType = new OGAnchor { m_anchorX = OGAnchorX.Left, m_anchorY = OGAnchorY.Top };
+		OGPositioningMgr loaded = UnityEngine.Object.Instantiate(saved.gameObject).GetComponent<OGPositioningMgr>();
+		loaded.SetAnchor();
+		Assert.Equal(R(10 - half, 25), R(loaded.transform.position.x, loaded.transform.position.y));
 		OGPositioningMgr spread = new GameObject("Spread").AddComponent<OGPositioningMgr>();
 		spread.m_positioningType = new OGPercentageSpread { m_xPercentage = 0.25f, m_yPercentage = 1f };
 		spread.SetPercentageSpread();

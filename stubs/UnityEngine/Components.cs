@@ -109,15 +109,16 @@ namespace UnityEngine
 	public class Camera : Behaviour
 	{
 		public float orthographicSize = 5f;
-		public int pixelWidth { get { return Screen.width; } }
-		public int pixelHeight { get { return Screen.height; } }
+		public Rect rect = new Rect(0, 0, 1, 1);	// the viewport, as parts of the screen
+		public int pixelWidth { get { return (int)(Screen.width * rect.width); } }
+		public int pixelHeight { get { return (int)(Screen.height * rect.height); } }
 		public static Camera main { get { return (Camera)FindObjectOfType(typeof(Camera)); } }
 
 		public Vector3 ScreenToWorldPoint(Vector3 p)
 		{
 			float unitsPerPixel = 2f * orthographicSize / pixelHeight;
 			Vector3 c = transform.position;
-			return new Vector3(c.x + (p.x - pixelWidth / 2f) * unitsPerPixel, c.y + (p.y - pixelHeight / 2f) * unitsPerPixel, c.z + p.z);
+			return new Vector3(c.x + (p.x - Screen.width * rect.x - pixelWidth / 2f) * unitsPerPixel, c.y + (p.y - Screen.height * rect.y - pixelHeight / 2f) * unitsPerPixel, c.z + p.z);
 		}
 	}
 
@@ -166,9 +167,11 @@ namespace UnityEngine
 		public bool loop;
 		public float time;
 		public bool isPlaying { get; private set; }
-		public void Play() { isPlaying = clip != null; }
-		public void Pause() { isPlaying = false; }
-		public void Stop() { isPlaying = false; time = 0; }
+		bool m_paused;
+		public void Play() { isPlaying = clip != null; m_paused = false; }
+		public void Pause() { m_paused |= isPlaying; isPlaying = false; }
+		public void UnPause() { if (m_paused) Play(); }
+		public void Stop() { isPlaying = false; m_paused = false; time = 0; }
 		internal void Advance(float dt)
 		{
 			if (!isPlaying) return;

@@ -200,6 +200,7 @@ namespace UnityEngine
 
 	public sealed class ExecuteInEditMode : Attribute { }
 	public sealed class HideInInspector : Attribute { }
+	public sealed class SerializeReference : Attribute { }
 
 	/// <summary>The host's side of the stand-in engine: what Unity's player loop does, run by example/ and tests/.</summary>
 	public static class EngineHost
@@ -397,12 +398,25 @@ namespace UnityEngine
 						object value = f.GetValue(pair.Key);
 						Object mapped;
 						if (value is Object && map.TryGetValue((Object)value, out mapped)) value = mapped;
-						f.SetValue(pair.Value, value);
+						f.SetValue(pair.Value, AsSerialized(f, value));
 					}
 				}
 			}
 			AwakeHierarchy(root);
 			return root;
+		}
+
+		/// <summary>Unity serialises a plain [Serializable] field as its declared type: a subclass held there comes back as that type, unless the field is [SerializeReference].</summary>
+		static object AsSerialized(FieldInfo f, object value)
+		{
+			Type t = f.FieldType;
+			if (value == null || value is Object || value.GetType() == t || t.Assembly == typeof(object).Assembly || !t.IsSerializable || f.IsDefined(typeof(SerializeReference), false)) return value;
+			object copy = Activator.CreateInstance(t);
+			for (; t != typeof(object); t = t.BaseType)
+			{
+				foreach (FieldInfo b in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) b.SetValue(copy, b.GetValue(value));
+			}
+			return copy;
 		}
 
 		static GameObject CloneObjects(GameObject source, Transform parent, Dictionary<Object, Object> map)
