@@ -13,12 +13,6 @@ public class OG {
 	public static OGBackdoor Backdoor { get { return Singleton<OGBackdoor>.Instance; } }
 }
 
-/// <summary>
-/// The same facade under the name OGFacebook uses.
-/// </summary>
-public class RALNEDEX : OG {
-}
-
 public interface IOGDatastore {
 	bool LogEnabled { get; set; }
 	void Init();

@@ -95,7 +95,7 @@ public class OGFacebook : Singleton<OGFacebook> , IOGFacebook
 
     private void LoadDb()
     {
-        m_db = RALNEDEX.Datastore.GetModel<FacebookDb>() ;
+        m_db = OG.Datastore.GetModel<FacebookDb>() ;
         m_db.dbSchemaVersion = LatestOGFacebookDbSchemaVersion ; 
         m_db.isVirginDb      = false                           ;
 
@@ -136,7 +136,7 @@ public class OGFacebook : Singleton<OGFacebook> , IOGFacebook
     {
         // Update only if we have passed a specified time gap since we last update
         // Avoid too frequent FB API call
-        if ( DateTime.Now >= m_db.lastRequestMeDt.AddHours(RALNEDEX.Remote.Config.OGFacebookRequestMeGapInHours) )
+        if ( DateTime.Now >= m_db.lastRequestMeDt.AddHours(OG.Remote.Config.OGFacebookRequestMeGapInHours) )
             RequestMe() ; 
     }
 
@@ -145,7 +145,7 @@ public class OGFacebook : Singleton<OGFacebook> , IOGFacebook
         if ( !loginFlag )
             return false ; 
 
-        if ( RALNEDEX.Stats.AppTimeInSeconds - lastLoginTime > 1 )
+        if ( OG.Stats.AppTimeInSeconds - lastLoginTime > 1 )
         {
             DbReset() ; 
             bool logEnabled = m_logEnabled ; 
@@ -168,7 +168,7 @@ public class OGFacebook : Singleton<OGFacebook> , IOGFacebook
             return;
         }
         loginFlag = true;
-        lastLoginTime = RALNEDEX.Stats.AppTimeInSeconds;
+        lastLoginTime = OG.Stats.AppTimeInSeconds;
         
         List<string> readPermissions = new List<string>() ; 
         readPermissions.Add("public_profile") ; 
@@ -225,7 +225,7 @@ public class OGFacebook : Singleton<OGFacebook> , IOGFacebook
             return;
         }
         loginFlag = true;
-        lastLoginTime = RALNEDEX.Stats.AppTimeInSeconds;
+        lastLoginTime = OG.Stats.AppTimeInSeconds;
         
         List<string> publishPermissions = new List<string>() ; 
         publishPermissions.Add("publish_actions") ; 
@@ -381,7 +381,7 @@ public class OGFacebook : Singleton<OGFacebook> , IOGFacebook
         string fields = "id,name,first_name,last_name,age_range,birthday,gender,picture.width(200).height(200)";
         string query  = "/me?fields=" + fields
                       + ",friends.limit(" 
-                      + RALNEDEX.Remote.Config.OGFacebookNumOfFriendsRequest
+                      + OG.Remote.Config.OGFacebookNumOfFriendsRequest
                       + ").fields(" + fields + ")" ; 
         FB.API(query,HttpMethod.GET,OnRequestMeComplete);
     }
@@ -1356,7 +1356,7 @@ public class OGFacebook : Singleton<OGFacebook> , IOGFacebook
             return ; 
         }
         
-        FB.API(   "me/apprequests?fields=action_type,data,from,id,message,object,to,created_time&limit=" + RALNEDEX.Remote.Config.OGFacebookNumOfAppRequest
+        FB.API(   "me/apprequests?fields=action_type,data,from,id,message,object,to,created_time&limit=" + OG.Remote.Config.OGFacebookNumOfAppRequest
                   , HttpMethod.GET
                   , OnRefreshGiftRequestsComplete
                   );
@@ -1510,7 +1510,7 @@ public class OGFacebook : Singleton<OGFacebook> , IOGFacebook
     // FB.FeedShare() ---> Send link to specific friend (toFrendId ) through Web UI . 
     //                     UI show preview of your post, you can change message in this UI.
     // Sample code:
-    // RALNEDEX.Facebook.Share("" , "sample title" , "sample description" , "http://www.google.com" )
+    // OG.Facebook.Share("" , "sample title" , "sample description" , "http://www.google.com" )
     public void Share(string toFrendId = "" , string title = "" , string description = "" , string shareUrl = "" , string photoUrl = "" )
     {
         if ( string.IsNullOrEmpty(toFrendId))
@@ -1535,49 +1535,49 @@ public class OGFacebook : Singleton<OGFacebook> , IOGFacebook
 
     public void _RegisterBackdoor()
     {
-        RALNEDEX.Backdoor.AddTitle("[ OGFacebook ]") ; 
-        RALNEDEX.Backdoor.AddButton( "Enable/Disable Logs"                        , ()=>
+        OG.Backdoor.AddTitle("[ OGFacebook ]") ; 
+        OG.Backdoor.AddButton( "Enable/Disable Logs"                        , ()=>
                                                                         {
-                                                                            RALNEDEX.Facebook.LogEnabled = !RALNEDEX.Facebook.LogEnabled ; 
-                                                                            OGUtil.SendStatusToBackdoor("Facebook Log Enabled = " + RALNEDEX.Facebook.LogEnabled);
+                                                                            OG.Facebook.LogEnabled = !OG.Facebook.LogEnabled ; 
+                                                                            OGUtil.SendStatusToBackdoor("Facebook Log Enabled = " + OG.Facebook.LogEnabled);
                                                                         } );
-        RALNEDEX.Backdoor.AddButton( "Login"                                 , RALNEDEX.Facebook.ReadPermissionLogin );
-        RALNEDEX.Backdoor.AddButton( "Show Picture"                               , RALNEDEX.Facebook._OGFacebookShowPicture );
-        RALNEDEX.Backdoor.AddButton( "Publish Login"                         , RALNEDEX.Facebook.PublishPermissionLogin );
-        RALNEDEX.Backdoor.AddSpacing() ; 
-        RALNEDEX.Backdoor.AddButton( "Score Post 1pts"                        , ()=>
+        OG.Backdoor.AddButton( "Login"                                 , OG.Facebook.ReadPermissionLogin );
+        OG.Backdoor.AddButton( "Show Picture"                               , OG.Facebook._OGFacebookShowPicture );
+        OG.Backdoor.AddButton( "Publish Login"                         , OG.Facebook.PublishPermissionLogin );
+        OG.Backdoor.AddSpacing() ; 
+        OG.Backdoor.AddButton( "Score Post 1pts"                        , ()=>
                                                                         {
-                                                                            RALNEDEX.Facebook.ScorePostMe(1) ; 
+                                                                            OG.Facebook.ScorePostMe(1) ; 
                                                                         } );
-        RALNEDEX.Backdoor.AddButton( "Score Get"                              , RALNEDEX.Facebook.ScoreGetMeAndFriends );
-        RALNEDEX.Backdoor.AddButton( "Score Delete"                       , RALNEDEX.Facebook.ScoreDeleteMe );
-        RALNEDEX.Backdoor.AddSpacing() ; 
-        RALNEDEX.Backdoor.AddButton( "Invite All"                             , ()=>
+        OG.Backdoor.AddButton( "Score Get"                              , OG.Facebook.ScoreGetMeAndFriends );
+        OG.Backdoor.AddButton( "Score Delete"                       , OG.Facebook.ScoreDeleteMe );
+        OG.Backdoor.AddSpacing() ; 
+        OG.Backdoor.AddButton( "Invite All"                             , ()=>
                                                                         {
-                                                                            RALNEDEX.Facebook.SendInviteRequest( "sample message" , "sample title" , 100 , FacebookFriendSeleter.All ) ;
+                                                                            OG.Facebook.SendInviteRequest( "sample message" , "sample title" , 100 , FacebookFriendSeleter.All ) ;
                                                                         } );
-        RALNEDEX.Backdoor.AddButton( "Invite App non user"                    , ()=>
+        OG.Backdoor.AddButton( "Invite App non user"                    , ()=>
                                                                         {
-                                                                            RALNEDEX.Facebook.SendInviteRequest( "sample message" , "sample title" , 100 , FacebookFriendSeleter.AppNonUser ) ;
+                                                                            OG.Facebook.SendInviteRequest( "sample message" , "sample title" , 100 , FacebookFriendSeleter.AppNonUser ) ;
                                                                         } );
-        RALNEDEX.Backdoor.AddButton( "Invite App user"                    , ()=>
+        OG.Backdoor.AddButton( "Invite App user"                    , ()=>
                                                                         {
-                                                                            RALNEDEX.Facebook.SendInviteRequest( "sample message" , "sample title" , 100 , FacebookFriendSeleter.AppUser ) ;
+                                                                            OG.Facebook.SendInviteRequest( "sample message" , "sample title" , 100 , FacebookFriendSeleter.AppUser ) ;
                                                                         } );
-        RALNEDEX.Backdoor.AddSpacing() ; 
-        RALNEDEX.Backdoor.AddButton( "Share"                                                  , ()=>
+        OG.Backdoor.AddSpacing() ; 
+        OG.Backdoor.AddButton( "Share"                                                  , ()=>
                                                                         {
-                                                                            RALNEDEX.Facebook.Share( string.Empty , "sample title" , "sample description" , "http://www.google.com" , string.Empty ) ;
+                                                                            OG.Facebook.Share( string.Empty , "sample title" , "sample description" , "http://www.google.com" , string.Empty ) ;
                                                                         } );
-        RALNEDEX.Backdoor.AddButton( "Share to friend[0]"                                     , ()=>
+        OG.Backdoor.AddButton( "Share to friend[0]"                                     , ()=>
                                                                         {
-                                                                            RALNEDEX.Facebook.Share( RALNEDEX.Facebook.Db.friends[0].id  , "sample title" , "sample description" , "http://www.google.com" , string.Empty ) ;
+                                                                            OG.Facebook.Share( OG.Facebook.Db.friends[0].id  , "sample title" , "sample description" , "http://www.google.com" , string.Empty ) ;
                                                                         } );
-       RALNEDEX.Backdoor.AddSpacing() ; 
-       RALNEDEX.Backdoor.AddButton( "Print Facebook Db"                                       , ()=>{
-                                                                            RALNEDEX.Datastore._PrintModelFromCache<FacebookDb>() ;
+       OG.Backdoor.AddSpacing() ; 
+       OG.Backdoor.AddButton( "Print Facebook Db"                                       , ()=>{
+                                                                            OG.Datastore._PrintModelFromCache<FacebookDb>() ;
                                                                     } )  ; 
-        RALNEDEX.Backdoor.AddButton( "Logout"                                 , RALNEDEX.Facebook.Logout );
+        OG.Backdoor.AddButton( "Logout"                                 , OG.Facebook.Logout );
     }
 
 
