@@ -89,8 +89,7 @@ public class OGFacebook : Singleton<OGFacebook> , IOGFacebook
     public void Init()
     {
         LoadDb() ; 
-        bool logEnabled = m_logEnabled ; 
-        FB.Init(OGKeyTech.FacebookAppID,true,logEnabled,true,false,true,null,null,OnInitComplete);
+        FB.Init(OGKeyTech.FacebookAppID,true,m_logEnabled,true,false,true,null,null,OnInitComplete);
     }
 
     private void LoadDb()
@@ -148,8 +147,7 @@ public class OGFacebook : Singleton<OGFacebook> , IOGFacebook
         if ( OG.Stats.AppTimeInSeconds - lastLoginTime > 1 )
         {
             DbReset() ; 
-            bool logEnabled = m_logEnabled ; 
-            FB.Init(OGKeyTech.FacebookAppID,true,logEnabled,true,false,true,null,null,null);
+            FB.Init(OGKeyTech.FacebookAppID,true,m_logEnabled,true,false,true,null,null,null);
             loginFlag = false ; 
             return true ; 
         }
@@ -994,10 +992,8 @@ public class OGFacebook : Singleton<OGFacebook> , IOGFacebook
             return ;     
         }
 
-        var method  = OGActionType.ASKFOR ; 
-
         FB.AppRequest(message,
-                      method,
+                      OGActionType.ASKFOR,
                       objectId,
                       toUserId,
                       "gift",
@@ -1037,10 +1033,8 @@ public class OGFacebook : Singleton<OGFacebook> , IOGFacebook
                 break ; 
         }
 
-        var method  = OGActionType.ASKFOR ; 
-
         FB.AppRequest(message,
-                      method,
+                      OGActionType.ASKFOR,
                       objectId,
                       filters.Count > 0 ? filters : null,
                       null,
@@ -1125,9 +1119,8 @@ public class OGFacebook : Singleton<OGFacebook> , IOGFacebook
         foreach ( var appReq in apprequestsTemp )
             toUserIds.Add(appReq.fromUserId) ; 
 
-        var method  = OGActionType.SEND; 
         FB.AppRequest(message,
-                      method,
+                      OGActionType.SEND,
                       objectId,
                       toUserIds.ToArray(),
                       "gift",
@@ -1213,10 +1206,8 @@ public class OGFacebook : Singleton<OGFacebook> , IOGFacebook
             return ;     
         }
 
-        var method  = OGActionType.SEND ; 
-
         FB.AppRequest(message,
-                      method,
+                      OGActionType.SEND,
                       objectId,
                       toUserId,
                       "gift",
@@ -1256,10 +1247,8 @@ public class OGFacebook : Singleton<OGFacebook> , IOGFacebook
                 break ; 
         }
 
-        var method  = OGActionType.SEND ; 
-
         FB.AppRequest(message,
-                      method,
+                      OGActionType.SEND,
                       objectId,
                       filters.Count > 0 ? filters : null,
                       null,
