@@ -57,8 +57,7 @@ public class OGAdMgr : Singleton<OGAdMgr>, IOGAdMgr
         m_unity.OGAdPosition = m_adPosition;
 
         //-------------------- Check enable ad:
-        string enableString;
-        enableString = OG.Remote.Config.OGAdMgrAndroidAdEnableString;
+        string enableString = OG.Remote.Config.OGAdMgrAndroidAdEnableString;
         string[] enableStringList = OGUtil.ConvertStringtoStringArray(enableString);
         if (enableStringList != null && enableStringList.Length > 0)
         {
@@ -251,8 +250,7 @@ public class OGAdMgr : Singleton<OGAdMgr>, IOGAdMgr
         if (OGKey.EnableTech)
         {
             bool hasVideo = false;
-            OGAdBase currAd = null;
-            currAd = m_unity;
+            OGAdBase currAd = m_unity;
             if (currAd != null && currAd.EnableAd == true)
             {
                 hasVideo = currAd.HasVideo;
@@ -527,8 +525,7 @@ public class OGAdMgr : Singleton<OGAdMgr>, IOGAdMgr
         if (System.DateTime.Now >= m_lastRefreshBannerDT.AddSeconds(intervalInSeconds))
         {
             m_lastRefreshBannerDT = System.DateTime.Now;
-            OGAdBase currAd = null;
-            currAd = m_admob;
+            OGAdBase currAd = m_admob;
             if (currAd != null && currAd.EnableAd == true)
             {
                 currAd.LoadBanner();
@@ -540,8 +537,7 @@ public class OGAdMgr : Singleton<OGAdMgr>, IOGAdMgr
     #region Interstitial:
     void LoadInterstitial()
     {
-        OGAdBase currAd = null;
-        currAd = m_admob;
+        OGAdBase currAd = m_admob;
         if (currAd != null && currAd.EnableAd == true)
         {
             currAd.LoadInterstitial();

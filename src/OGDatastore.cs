@@ -98,11 +98,10 @@ public class OGDatastore : Singleton<OGDatastore>, IOGDatastore {
 		}
 
 		if (datamodel != null) {
-			string dataModelName = typeof(T).Name;
-			if (datamodels.ContainsKey(dataModelName)) {
-				datamodels[dataModelName] = datamodel;
+			if (datamodels.ContainsKey(modelName)) {
+				datamodels[modelName] = datamodel;
 			} else {
-				datamodels.Add(typeof(T).Name, datamodel);
+				datamodels.Add(modelName, datamodel);
 			}
 		}
 

@@ -36,7 +36,7 @@ public class OGObjectMgr : Singleton<OGObjectMgr> {
 		
 		for(int i = 0; i < capacity; i++){
 			
-			GameObject newObject = ((GameObject)GameObject.Instantiate(tempObj));
+			GameObject newObject = GameObject.Instantiate(tempObj);
 			newObject.gameObject.SetActive(false);
 			newObject.transform.name = 	newObject.transform.name + i;
 			if(objParent != null){
@@ -78,7 +78,7 @@ public class OGObjectMgr : Singleton<OGObjectMgr> {
 	
 		for(int i = 0; i < capacity; i++){
 			
-			GameObject newObject = ((GameObject)GameObject.Instantiate(tempObj));
+			GameObject newObject = GameObject.Instantiate(tempObj);
 			newObject.gameObject.SetActive(false);
 			newObject.transform.name = newObject.transform.name + i;
 			Debug.Log("Create Prefab : " + prefabName);

@@ -156,13 +156,11 @@ public class OGRateUs : Singleton<OGRateUs>, IOGRateUs
 			return false;
 		
 		if(Singleton<OGRemote>.Instance.Config.InReview && OGUtil.CheckTimeInSecondsReached(OG.Remote.Config.OGRateUsInReviewShowTimingString, OGRateUsInReviewShowTimingIdentifier)) {
-			bool isRateUsValid = false;
-			isRateUsValid = ShowIncentRateUsIfConditionsOk();
+			bool isRateUsValid = ShowIncentRateUsIfConditionsOk();
 			if(isRateUsValid) OGUtil.SetTimeInSecondsReached(OGRateUsInReviewShowTimingIdentifier);
 			return isRateUsValid;
 		} else if(!Singleton<OGRemote>.Instance.Config.InReview && OGUtil.CheckTimeInSecondsReached(OG.Remote.Config.OGRateUsShowTimingStringForV4, OGRateUsShowTimingIdentifier)) {
-			bool isRateUsValid = false;
-			isRateUsValid = ShowIncentRateUsIfConditionsOk();
+			bool isRateUsValid = ShowIncentRateUsIfConditionsOk();
 			if(isRateUsValid) OGUtil.SetTimeInSecondsReached(OGRateUsShowTimingIdentifier);
 			return isRateUsValid;
 		}
@@ -328,8 +326,7 @@ public class OGRateUs : Singleton<OGRateUs>, IOGRateUs
 		}
 	}	
 	
-	private void OnKeyboardDone(string text) {
-		string feedback = text;
+	private void OnKeyboardDone(string feedback) {
 		
 		if(feedback.Trim().Length==0 || feedback.Trim() == OGKeyTech.FeedbackPrefillMessage) {
 			// no input

@@ -91,8 +91,8 @@ public class OGRemote : Singleton<OGRemote>, IOGRemote
 	// load config from persistent disk path, or create new one
 	private RemoteConfig LoadConfigFromDiskOrCreateNew()
 	{
-		var config = (RemoteConfig)null;
-		var xmlStr = (string)null;
+		RemoteConfig config = null;
+		string xmlStr = null;
 
 		// load previously downloaded config from device memory
 		if(File.Exists(ConfigFilePath))
@@ -122,7 +122,7 @@ public class OGRemote : Singleton<OGRemote>, IOGRemote
 
 	private RemoteConfig DeserializeXmlToConfig(string xmlStr)
 	{
-		var config = (RemoteConfig)null;
+		RemoteConfig config = null;
 		if(xmlStr != null)
 		{
 			try
@@ -280,8 +280,7 @@ public class OGRemote : Singleton<OGRemote>, IOGRemote
 			}
 			catch(Exception e)
 			{
-				Exception x = e;
-				Debug.LogError ("[OGRemote] :: Exception caught: " + x.ToString());
+				Debug.LogError ("[OGRemote] :: Exception caught: " + e.ToString());
 			}
 		}
 

@@ -100,12 +100,12 @@ public class OGStats : Singleton<OGStats>, IOGStats {
 			sessionTimeInSeconds += Time.unscaledDeltaTime;
 			
 			if (AppTimeInSeconds > OG.Stats.db.lastCallbackSecond) {
-				OG.Stats.db.lastCallbackSecond = (long)AppTimeInSeconds;
+				OG.Stats.db.lastCallbackSecond = AppTimeInSeconds;
 				if (onEverySecondDelegate != null) onEverySecondDelegate(AppTimeInSeconds);
 			}
 
 			if (AppTimeInMinutes > OG.Stats.db.lastCallbackMinute) {
-				OG.Stats.db.lastCallbackMinute = (long)AppTimeInMinutes;
+				OG.Stats.db.lastCallbackMinute = AppTimeInMinutes;
 				if (onEveryMinuteDelegate != null) onEveryMinuteDelegate(AppTimeInMinutes);
 
 				// Save models to disk every minute
